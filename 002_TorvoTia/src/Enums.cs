@@ -12,7 +12,8 @@ namespace TorvoTia
 	public enum FtpTransferType
 	{
 		Ascii,
-		Binary
+		Binary,
+		AsciiNonPrint
 	};
 
 	public enum FtpFileListStyle
@@ -36,6 +37,7 @@ namespace TorvoTia
 	public enum SslType
 	{
 		None,
+		Disabled = None,
 		AuthSsl,
 		AuthTls,
 		ImplicitSsl,

@@ -310,7 +310,9 @@ namespace TorvoTia
                 }
                 else if (currentResponse.Code == FTPCode.ActionNotTakenFileUnavailable_550)
                 {
+                    FtpResponse refused = currentResponse;
                     this.Quit();
+                    currentResponse = refused;
                     // The last three characters of the FTPCode name are the numeric code, for
                     // example FileActionOK_250 becomes "250".
                     throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
@@ -405,7 +407,10 @@ namespace TorvoTia
 
             if (currentResponse.Code != FTPCode.SendPasswordCommand_331)
             {
+                // Quit reads its own reply, so the refusal is kept for the exception text.
+                FtpResponse refused = currentResponse;
                 this.Quit();
+                currentResponse = refused;
                 throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
             }
         }
@@ -417,7 +422,10 @@ namespace TorvoTia
 
             if (currentResponse.Code != FTPCode.LoggedInProceed_230)
             {
+                // Quit reads its own reply, so the refusal is kept for the exception text.
+                FtpResponse refused = currentResponse;
                 this.Quit();
+                currentResponse = refused;
                 throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
             }
         }
@@ -524,10 +532,8 @@ namespace TorvoTia
 
                 FileStream file = null;
 
-                // With overwrite the existing file is deleted first, so the resume branch below
-                // can never find it; without overwrite an existing file throws before resume is
-                // considered.
-                if (File.Exists(sLocalFilename))
+                // Unless resuming, an existing file is deleted with overwrite and throws without it.
+                if (File.Exists(sLocalFilename) && !bResume)
                 {
                     if (bOverWrite == true)
                     {
@@ -647,7 +653,8 @@ namespace TorvoTia
 
                     file.Close();
                     // The 226 reply arrives on the control channel only after the data connection
-                    // closes, so it is read after the loop.
+                    // closes, so it is read after the loop, once the client has closed its end too.
+                    this.dataConnection.Disconnect();
                     this.ReadResponse();
 
                     if (currentResponse.Code == FTPCode.ClosingData_226)
@@ -759,7 +766,7 @@ namespace TorvoTia
                     // whole file is sent.
                     foreach (FTPFile fItem in this.listItems)
                     {
-                        if (fItem.fileName == sRemoteFilename)
+                        if (fItem.Name == sRemoteFilename)
                         {
                             // Convert.ToInt32 limits the resume offset to files under 2 GB; larger
                             // sizes throw OverflowException.
@@ -923,7 +930,7 @@ namespace TorvoTia
                     int nSize = 0;
                     foreach (FTPFile fItem in this.listItems)
                     {
-                        if (fItem.fileName == sRemoteFilename)
+                        if (fItem.Name == sRemoteFilename)
                         {
                             nSize = Convert.ToInt32(fItem.Size);
                         }
@@ -1430,9 +1437,10 @@ namespace TorvoTia
         /// <returns>true if bind/conntect succeeded</returns>
         private bool CreateActiveDataConnection()
         {
-            // Host and port here are placeholders; this instance is only used to listen, and the
-            // secure layer is added later by EnableSecureLayer after the server connects.
-            dataConnection = new SslStreamConnection("", 1, false);//we give false to Ssl because we don't know the port yet and this way the port issue doesn't hurt us and the local endpoint is defined 
+            // The port here is a placeholder; this instance is only used to listen, and the secure
+            // layer is added later by EnableSecureLayer after the server connects, against the
+            // host the client connected to.
+            dataConnection = new SslStreamConnection(this.host, 1, false);//we give false to Ssl because we don't know the port yet and this way the port issue doesn't hurt us and the local endpoint is defined 
 
             IPEndPoint remote = null;
             // Tries each local port from MinActivePort to MaxActivePort and keeps the first one
@@ -1523,6 +1531,9 @@ namespace TorvoTia
                     SetupPassiveDataConnection();
 
                     dataConnection.Connect();
+                    // The socket goes to the address in the reply, but TLS checks the server's
+                    // certificate against the host the client connected to.
+                    dataConnection.Host = this.host;
 
                     // Success depends on the socket having connected, not on the PASV reply alone.
                     return dataConnection.IsConnected;

@@ -227,11 +227,14 @@ namespace TorvoTia
 		private void ReadThread()
 		{
 			string buffer = "";
-			while (isConnected || !isSSL)
+			while (isConnected)
 			{
 				try
 				{
 					buffer = sr.ReadLine();
+					// ReadLine returns null once the peer has closed the connection.
+					if (buffer == null)
+						throw new IOException("The connection was closed by the remote host.");
 					// ReadLine strips the terminator, so CRLF is put back and listeners see the
 					// line as it was sent.
 					OnReadLine(buffer + "\r\n");
@@ -348,6 +351,7 @@ namespace TorvoTia
 			sslStream.AuthenticateAsClient(host, null, System.Security.Authentication.SslProtocols.Tls | System.Security.Authentication.SslProtocols.Tls11 | System.Security.Authentication.SslProtocols.Tls12, false);
 			sw = new StreamWriter(sslStream);
 			sr = new StreamReader(sslStream);
+			sw.NewLine = "\r\n";
 			sw.AutoFlush = true;
 			isSSL = true;
 		}

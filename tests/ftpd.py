@@ -1,0 +1,13 @@
+# Test helper: a pyftpdlib server on 127.0.0.1 with user "user", password "pass".
+# Usage: ftpd.py PORT ROOT CERTFILE KEYFILE   (plain FTP, AUTH TLS and AUTH SSL on one port)
+import sys
+from pyftpdlib.authorizers import DummyAuthorizer
+from pyftpdlib.handlers import TLS_FTPHandler
+from pyftpdlib.servers import FTPServer
+
+authorizer = DummyAuthorizer()
+authorizer.add_user("user", "pass", sys.argv[2], perm="elradfmwMT")
+TLS_FTPHandler.authorizer = authorizer
+TLS_FTPHandler.certfile = sys.argv[3]
+TLS_FTPHandler.keyfile = sys.argv[4]
+FTPServer(("127.0.0.1", int(sys.argv[1])), TLS_FTPHandler).serve_forever()
