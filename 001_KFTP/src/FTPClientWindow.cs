@@ -23,6 +23,8 @@ namespace KFTP
         public string strReceivedFiles;
         public string logPath;
         public StreamWriter log;
+        // True while GrabFromFTP or UploadToFTP runs its transfer; the progress poller ends with it.
+        private volatile bool transferring;
         #endregion
 
         #region Delegates
@@ -44,7 +46,7 @@ namespace KFTP
 
         #region Functions
 
-        private void loadConfig()
+        public static void loadConfig()
         {
             XmlDocument doc = new XmlDocument();
             doc.Load(GlobalVariables.strCurrentConfigPath);
@@ -129,12 +131,12 @@ namespace KFTP
                 // Values other than passive or active leave the library's default mode.
                 if (strConnectMode == "passive")
                 {
-                    oFTP.ConnectionMode = TorvoTia.FtpConnectionMode.PASSIVE;
+                    oFTP.ConnectionMode = TorvoTia.FtpConnectionMode.Passive;
                     WriteToLog(log, "Connection Mode: PASSIVE", false);
                 }
                 else if (strConnectMode == "active")
                 {
-                    oFTP.ConnectionMode = TorvoTia.FtpConnectionMode.ACTIVE;
+                    oFTP.ConnectionMode = TorvoTia.FtpConnectionMode.Active;
                     WriteToLog(log, "Connection Mode: ACTIVE", false);
                 }
 
@@ -143,17 +145,17 @@ namespace KFTP
                 // SslType.
                 if (strSecureMode.ToLower() == "explicit ssl")
                 {
-                    oFTP.SslType = TorvoTia.SslType.Explicit;
+                    oFTP.SslType = TorvoTia.SslType.AuthSsl;
                     WriteToLog(log, "Secure Mode: Explicit SSL", false);
                 }
                 else if (strSecureMode.ToLower() == "explicit tls")
                 {
-                    oFTP.SslType = TorvoTia.SslType.Explicit_Tls;
+                    oFTP.SslType = TorvoTia.SslType.AuthTls;
                     WriteToLog(log, "Secure Mode: Explicit TLS", false);
                 }
                 else if (strSecureMode.ToLower() == "implicit ssl")
                 {
-                    oFTP.SslType = TorvoTia.SslType.Implicit;
+                    oFTP.SslType = TorvoTia.SslType.ImplicitSsl;
                     WriteToLog(log, "Secure Mode: Implicit SSL", false);
                 }
                 else if (strSecureMode.ToLower() == "none")
@@ -356,6 +358,7 @@ namespace KFTP
             {
 
                  // The progress poller is queued before Download so it runs during the transfer.
+                 transferring = true;
                  ThreadPool.QueueUserWorkItem(new WaitCallback(bgProgress_DoWork));
 
                  oFTP.Download(SourcePath, TargetPath, true);
@@ -377,6 +380,10 @@ namespace KFTP
                 strMsg = getError(ex.ToString());
                 WriteToLog(log, strMsg, true);
                 SendEmail(GlobalVariables.strFromEmail, GlobalVariables.strToEmail, "KFTP Exception", strMsg, GlobalVariables.blnSendErrors);
+            }
+            finally
+            {
+                transferring = false;
             }
           
         }
@@ -420,6 +427,7 @@ namespace KFTP
             try
             {  
                 WriteToLog(log, System.DateTime.Now.ToString() + " -> Uploading:" + SourcePath + fileName + " to " + TargetPath, false);
+                transferring = true;
                 ThreadPool.QueueUserWorkItem(new WaitCallback(bgProgress_DoWork));
                 // Both paths are joined by concatenation, so each must end with a separator:
                 // "/out/" + "a.txt".
@@ -448,6 +456,10 @@ namespace KFTP
                 strMsg = getError(ex.ToString());
                 WriteToLog(log, strMsg, true);
                 SendEmail(GlobalVariables.strFromEmail, GlobalVariables.strToEmail, "KFTP Exception", strMsg, GlobalVariables.blnSendErrors);
+            }
+            finally
+            {
+                transferring = false;
             }
 
         }
@@ -607,14 +619,14 @@ namespace KFTP
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread and polls until the library reports exactly "100". A
-        /// non-numeric value makes int.Parse throw.
+        /// Runs on a thread-pool thread and polls until the library reports exactly "100" or the
+        /// transfer has ended, whichever comes first. A non-numeric value makes int.Parse throw.
         /// </summary>
         private void bgProgress_DoWork(object parameter)
         {
             progressBar1.Maximum = 100;
             progressBar1.Minimum = 0;
-            while (oFTP.TransferPercentComplete != "100")
+            while (oFTP.TransferPercentComplete != "100" && transferring)
             {
                 updateProgressBar(int.Parse(oFTP.TransferPercentComplete));
             }
