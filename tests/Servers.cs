@@ -17,7 +17,7 @@ using Xunit;
 public class Servers : IDisposable
 {
     public readonly string Dir = Path.Combine(Path.GetTempPath(), "kftp-tests-" + Guid.NewGuid().ToString("N"));
-    public readonly ushort FtpPort = FreePort(), ImplicitPort = FreePort();
+    public readonly ushort FtpPort = FreePort(), ImplicitPort = FreePort(), SmtpPort = FreePort();
     readonly List<Process> processes = new List<Process>();
     readonly X509Certificate2 ca;
     readonly string caFile;
@@ -49,6 +49,9 @@ public class Servers : IDisposable
             "rsa_cert_file=" + Path.Combine(Dir, "server.pem"), "rsa_private_key_file=" + Path.Combine(Dir, "server.key"),
             "seccomp_sandbox=NO", "pasv_min_port=" + pasv, "pasv_max_port=" + pasv, "") + "\n");
         Start("/usr/sbin/vsftpd", "vsftpd.conf", ImplicitPort);
+        Start("/usr/bin/python3", "-u -m aiosmtpd -n -l 127.0.0.1:" + SmtpPort, SmtpPort);
+        // The windows need a window manager to be activated as on a desktop.
+        Start("/usr/bin/openbox", "", 0);
     }
 
     public static ushort FreePort()
@@ -70,11 +73,14 @@ public class Servers : IDisposable
         return output;
     }
 
+    public string SmtpLog { get { return Path.Combine(Dir, "python3" + SmtpPort + ".log"); } }
+
     /// <summary>Starts a server in Dir, its output in a log file there, and waits for its port.</summary>
     public void Start(string file, string arguments, int port)
     {
         string log = Path.Combine(Dir, Path.GetFileName(file) + port + ".log");
         processes.Add(Process.Start(new ProcessStartInfo("/bin/sh", "-c \"exec " + file + " " + arguments + " >" + log + " 2>&1\"") { WorkingDirectory = Dir, UseShellExecute = false }));
+        if (port == 0) return;
         for (DateTime end = DateTime.Now.AddSeconds(15); ; Thread.Sleep(100))
         {
             try { new TcpClient("127.0.0.1", port).Close(); return; }
