@@ -235,6 +235,22 @@ public class KFTPTests
     }
 
     [Fact]
+    public void CancelAllStopsTheJobAndClosesTheWindow()
+    {
+        File.WriteAllBytes(Path.Combine(servers.FtpRoot, "huge.bin"), new byte[400000000]);
+        Config("user", "pass", Entry("huge.bin", "download", "/", dir + "/", true));
+        FTPClientWindow.staticVar = null;
+        When(() => FTPClientWindow.staticVar != null && File.Exists(Path.Combine(dir, "huge.bin")),
+            () => Find<Button>(FTPClientWindow.staticVar, "btnCancel").PerformClick());
+
+        frmKFTP.frmKFTPStatic.btnRun.PerformClick();
+
+        Assert.False(FTPClientWindow.staticVar.Visible);
+        Assert.True(new FileInfo(Path.Combine(dir, "huge.bin")).Length < 400000000);
+        Assert.True(File.Exists(Path.Combine(servers.FtpRoot, "huge.bin")));
+    }
+
+    [Fact]
     public void WrongPasswordIsReportedAndMailed()
     {
         Config("user", "wrong", Entry("*", "download", "/", dir + "/", false));

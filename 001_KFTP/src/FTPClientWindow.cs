@@ -39,6 +39,9 @@ namespace KFTP
             staticVar = this;
             // The worker starts at once and reads the connection settings and file entries from
             // the config file itself. loadConfig only fills the email globals used by SendEmail.
+            // The handle is made first, so the worker's status lines are invoked on this thread
+            // rather than written from the worker while the window has no handle yet.
+            CreateHandle();
             bgFTPClient.RunWorkerAsync();
             loadConfig();
         }

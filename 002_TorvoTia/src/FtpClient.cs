@@ -36,7 +36,9 @@ namespace TorvoTia
 
         private long transferringFileSize = 0;
         private long receivingFileSize = 0;
-        private decimal percentComplete = 0;
+        // A double, not a decimal: the transfer writes it while another thread reads it, and a
+        // 64-bit write is not torn the way a 128-bit decimal is.
+        private double percentComplete = 0;
 
         private FtpState state = FtpState.Ready;
 
@@ -647,7 +649,7 @@ namespace TorvoTia
                         // 8192 bytes gives 25.
                         if (this.transferringFileSize > 0)
                         {
-                            this.percentComplete = ((decimal)this.receivingFileSize / (decimal)this.transferringFileSize) * 100; 
+                            this.percentComplete = (double)((decimal)this.receivingFileSize / (decimal)this.transferringFileSize) * 100; 
                         }
                     }
 
@@ -855,7 +857,7 @@ namespace TorvoTia
                             dataTcpStream.Write(data, 0, bytesRead);
                         }
                         this.receivingFileSize += bytesRead;
-                        this.percentComplete = ((decimal)this.receivingFileSize / (decimal)this.transferringFileSize) * 100; 
+                        this.percentComplete = (double)((decimal)this.receivingFileSize / (decimal)this.transferringFileSize) * 100; 
                     }
 
                     // The data connection is closed before reading the reply, because the server
