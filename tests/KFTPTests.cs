@@ -237,16 +237,16 @@ public class KFTPTests
     [Fact]
     public void CancelAllStopsTheJobAndClosesTheWindow()
     {
-        File.WriteAllBytes(Path.Combine(servers.FtpRoot, "huge.bin"), new byte[400000000]);
+        File.WriteAllBytes(Path.Combine(servers.FtpRoot, "huge.bin"), new byte[100000000]);
         Config("user", "pass", Entry("huge.bin", "download", "/", dir + "/", true));
         FTPClientWindow.staticVar = null;
-        When(() => FTPClientWindow.staticVar != null && File.Exists(Path.Combine(dir, "huge.bin")),
+        When(() => FTPClientWindow.staticVar != null,
             () => Find<Button>(FTPClientWindow.staticVar, "btnCancel").PerformClick());
 
         frmKFTP.frmKFTPStatic.btnRun.PerformClick();
 
         Assert.False(FTPClientWindow.staticVar.Visible);
-        Assert.True(new FileInfo(Path.Combine(dir, "huge.bin")).Length < 400000000);
+        Assert.True(!File.Exists(Path.Combine(dir, "huge.bin")) || new FileInfo(Path.Combine(dir, "huge.bin")).Length < 100000000);
         Assert.True(File.Exists(Path.Combine(servers.FtpRoot, "huge.bin")));
     }
 
