@@ -153,17 +153,34 @@ public class TorvoTiaTests
     }
 
     [Fact]
+    public void DownloadPercentStaysWithin100WhenTheSizeHolds213()
+    {
+        File.WriteAllBytes(Path.Combine(servers.FtpRoot, "s213777.bin"), Data(213777));
+        FtpClient ftp = Connect(SslType.None, FtpConnectionMode.Passive);
+        string percentAtEnd = null;
+        // The 226 reply is read on the downloading thread, before the percentage is set back to 0.
+        ftp.ResponseReceived += (s, e) => { if (e.Response.Code == FTPCode.ClosingData_226) percentAtEnd = ftp.TransferPercentComplete; };
+
+        ftp.Download("s213777.bin", Path.Combine(local, "s213777.bin"));
+        ftp.Quit();
+
+        Assert.Equal("100", percentAtEnd);
+    }
+
+    [Fact]
     public void AbortTransferStopsADownload()
     {
-        File.WriteAllBytes(Path.Combine(servers.FtpRoot, "large.bin"), Data(200000000));
-        FtpClient ftp = Connect(SslType.None, FtpConnectionMode.Passive);
+        File.WriteAllBytes(Path.Combine(servers.FtpRoot, "large.bin"), Data(2000000));
+        // The slow server takes some 20 seconds for the whole file.
+        FtpClient ftp = new FtpClient("127.0.0.1", servers.SlowPort, false) { User = "user", Pass = "pass" };
+        ftp.Connect();
         Thread download = new Thread(() => ftp.Download("large.bin", Path.Combine(local, "large.bin")));
         download.Start();
-        while (ftp.TransferPercentComplete == "0") Thread.Sleep(1);
+        for (DateTime end = DateTime.Now.AddSeconds(10); ftp.TransferPercentComplete == "0" && DateTime.Now < end; ) Thread.Sleep(1);
         ftp.AbortTransfer();
 
         Assert.True(download.Join(10000));
-        Assert.True(new FileInfo(Path.Combine(local, "large.bin")).Length < 200000000);
+        Assert.True(new FileInfo(Path.Combine(local, "large.bin")).Length < 2000000);
         Assert.Equal(FtpState.Ready, ftp.State);
         ftp.Quit();
     }

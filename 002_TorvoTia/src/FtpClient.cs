@@ -438,10 +438,10 @@ namespace TorvoTia
 
             if (currentResponse.Code == FTPCode.FileStatus_213)
             {
-                // The reply text has the "213" code removed and what remains is parsed as the
-                // size; a non-numeric remainder makes Int64.Parse throw. A reply other than 213
+                // The reply text has its leading "213" code cut off and what remains is parsed as
+                // the size; a non-numeric remainder makes Int64.Parse throw. A reply other than 213
                 // gives size 0, which turns off percentage updates in Download.
-                string size = currentResponse.Message.Replace(((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3), "");
+                string size = currentResponse.Message.Substring(3);
                 return Int64.Parse(size);
             }
             return 0;
