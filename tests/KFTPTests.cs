@@ -237,16 +237,20 @@ public class KFTPTests
     [Fact]
     public void CancelAllStopsTheJobAndClosesTheWindow()
     {
-        File.WriteAllBytes(Path.Combine(servers.FtpRoot, "huge.bin"), new byte[100000000]);
+        File.WriteAllBytes(Path.Combine(servers.FtpRoot, "huge.bin"), new byte[2000000]);
         Config("user", "pass", Entry("huge.bin", "download", "/", dir + "/", true));
+        // The slow server takes some 20 seconds for the whole file; the click comes once it runs,
+        // or, should it never be seen running, on OK at the job's end.
+        frmKFTP.frmKFTPStatic.nmPort.Value = servers.SlowPort;
         FTPClientWindow.staticVar = null;
-        When(() => FTPClientWindow.staticVar != null,
+        When(() => FTPClientWindow.staticVar != null && (FTPClientWindow.staticVar.oFTP.TransferPercentComplete != "0"
+                || Find<Button>(FTPClientWindow.staticVar, "btnCancel").Text == "OK"),
             () => Find<Button>(FTPClientWindow.staticVar, "btnCancel").PerformClick());
 
         frmKFTP.frmKFTPStatic.btnRun.PerformClick();
 
         Assert.False(FTPClientWindow.staticVar.Visible);
-        Assert.True(!File.Exists(Path.Combine(dir, "huge.bin")) || new FileInfo(Path.Combine(dir, "huge.bin")).Length < 100000000);
+        Assert.True(!File.Exists(Path.Combine(dir, "huge.bin")) || new FileInfo(Path.Combine(dir, "huge.bin")).Length < 2000000);
         Assert.True(File.Exists(Path.Combine(servers.FtpRoot, "huge.bin")));
     }
 

@@ -10,14 +10,15 @@ using Xunit;
 
 /// <summary>
 /// Test helper: starts the real servers on 127.0.0.1 and stops them at the end: pyftpdlib
-/// (plain FTP, AUTH TLS and AUTH SSL; user "user", password "pass") and vsftpd (implicit SSL,
-/// anonymous, writable "pub"), with a certificate for "localhost" signed by a test CA that Mono
-/// is made to trust for the run.
+/// (plain FTP, AUTH TLS and AUTH SSL; user "user", password "pass"), a second one on SlowPort over
+/// the same root whose data channel moves 100000 bytes a second, so that a cancel or an abort finds
+/// its transfer still running, and vsftpd (implicit SSL, anonymous, writable "pub"), with a
+/// certificate for "localhost" signed by a test CA that Mono is made to trust for the run.
 /// </summary>
 public class Servers : IDisposable
 {
     public readonly string Dir = Path.Combine(Path.GetTempPath(), "kftp-tests-" + Guid.NewGuid().ToString("N"));
-    public readonly ushort FtpPort = FreePort(), ImplicitPort = FreePort(), SmtpPort = FreePort();
+    public readonly ushort FtpPort = FreePort(), SlowPort = FreePort(), ImplicitPort = FreePort(), SmtpPort = FreePort();
     readonly List<Process> processes = new List<Process>();
     readonly X509Certificate2 ca;
     readonly string caFile;
@@ -40,6 +41,7 @@ public class Servers : IDisposable
         caFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust", Run("openssl", "x509 -hash -noout -in ca.pem").Trim() + ".0");
 
         Start("/usr/bin/python3", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ftpd.py") + " " + FtpPort + " " + FtpRoot + " server.pem server.key", FtpPort);
+        Start("/usr/bin/python3", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ftpd.py") + " " + SlowPort + " " + FtpRoot + " server.pem server.key 100000", SlowPort);
         int pasv = FreePort();
         File.WriteAllText(Path.Combine(Dir, "vsftpd.conf"), string.Join("\n",
             "listen=YES", "listen_ipv6=NO", "background=NO", "listen_address=127.0.0.1", "listen_port=" + ImplicitPort,

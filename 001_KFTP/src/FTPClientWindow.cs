@@ -73,6 +73,11 @@ namespace KFTP
 
         private void btnCancel_Click(object sender, System.EventArgs e)
         {
+            // CancelAsync throws InvalidOperationException unless WorkerSupportsCancellation is
+            // true, so it is set first. The cancel is marked before the transfer is aborted, so
+            // the worker sees it once the aborted transfer returns and deletes no source file.
+            bgFTPClient.WorkerSupportsCancellation = true;
+            bgFTPClient.CancelAsync();
             // An open data connection is aborted before Quit so the transfer stops first.
             if (oFTP.dataConnection_IsConnected)
             {
@@ -90,10 +95,6 @@ namespace KFTP
                     MessageBox.Show(ex.ToString());
                 }
             }
-            // CancelAsync throws InvalidOperationException unless WorkerSupportsCancellation is
-            // true, so it is set first.
-            bgFTPClient.WorkerSupportsCancellation = true;
-            bgFTPClient.CancelAsync();
             // Pump messages while the worker drains, because its updateStatus calls use Invoke and
             // can only finish while the UI thread processes messages.
             do
@@ -367,10 +368,11 @@ namespace KFTP
                  oFTP.Download(SourcePath, TargetPath, true);
 
 
-                // The server copy is deleted only after the local file exists.
+                // The server copy is deleted only after the local file exists, and not after a
+                // cancel, which leaves the local file partly downloaded.
                 if (File.Exists(TargetPath))
                     {
-                        if (delete)
+                        if (delete && !bgFTPClient.CancellationPending)
                         {
                             oFTP.DeleteFile(SourcePath);
                             WriteToLog(log, SourcePath + " has been deleted from the FTP Server!", false);
