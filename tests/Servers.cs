@@ -40,8 +40,9 @@ public class Servers : IDisposable
         ca = new X509Certificate2(Path.Combine(Dir, "ca.pem"));
         caFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust", Run("openssl", "x509 -hash -noout -in ca.pem").Trim() + ".0");
 
-        Start("/usr/bin/python3", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ftpd.py") + " " + FtpPort + " " + FtpRoot + " server.pem server.key", FtpPort);
-        Start("/usr/bin/python3", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ftpd.py") + " " + SlowPort + " " + FtpRoot + " server.pem server.key 100000", SlowPort);
+        string ftpd = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ftpd.py") + " ";
+        Start("/usr/bin/python3", ftpd + FtpPort + " " + FtpRoot + " server.pem server.key", FtpPort);
+        Start("/usr/bin/python3", ftpd + SlowPort + " " + FtpRoot + " server.pem server.key 100000", SlowPort);
         int pasv = FreePort();
         File.WriteAllText(Path.Combine(Dir, "vsftpd.conf"), string.Join("\n",
             "listen=YES", "listen_ipv6=NO", "background=NO", "listen_address=127.0.0.1", "listen_port=" + ImplicitPort,
