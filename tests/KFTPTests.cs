@@ -239,15 +239,19 @@ public class KFTPTests
     {
         File.WriteAllBytes(Path.Combine(servers.FtpRoot, "huge.bin"), new byte[2000000]);
         Config("user", "pass", Entry("huge.bin", "download", "/", dir + "/", true));
-        // The slow server takes some 20 seconds for the whole file; the click comes once it runs,
-        // or, should it never be seen running, on OK at the job's end.
+        // The slow server takes some 20 seconds for the whole file; the click comes once the
+        // progress bar shows it running, or, should it never be seen running, on OK at the job's
+        // end. The progress poller runs on a pool thread and must leave the bar to the window's.
+        frmKFTP.frmKFTPStatic.txtFtpIP.Text = Servers.SlowHost;
         frmKFTP.frmKFTPStatic.nmPort.Value = servers.SlowPort;
         FTPClientWindow.staticVar = null;
-        When(() => FTPClientWindow.staticVar != null && (FTPClientWindow.staticVar.oFTP.TransferPercentComplete != "0"
+        When(() => FTPClientWindow.staticVar != null && (Find<ProgressBar>(FTPClientWindow.staticVar, "progressBar1").Value > 0
                 || Find<Button>(FTPClientWindow.staticVar, "btnCancel").Text == "OK"),
             () => Find<Button>(FTPClientWindow.staticVar, "btnCancel").PerformClick());
 
-        frmKFTP.frmKFTPStatic.btnRun.PerformClick();
+        Control.CheckForIllegalCrossThreadCalls = true;
+        try { frmKFTP.frmKFTPStatic.btnRun.PerformClick(); }
+        finally { Control.CheckForIllegalCrossThreadCalls = false; }
 
         Assert.False(FTPClientWindow.staticVar.Visible);
         Assert.True(!File.Exists(Path.Combine(dir, "huge.bin")) || new FileInfo(Path.Combine(dir, "huge.bin")).Length < 2000000);

@@ -10,14 +10,16 @@ using Xunit;
 
 /// <summary>
 /// Test helper: starts the real servers on 127.0.0.1 and stops them at the end: pyftpdlib
-/// (plain FTP, AUTH TLS and AUTH SSL; user "user", password "pass"), a second one on SlowPort over
-/// the same root whose data channel moves 100000 bytes a second, so that a cancel or an abort finds
-/// its transfer still running, and vsftpd (implicit SSL, anonymous, writable "pub"), with a
+/// (plain FTP, AUTH TLS and AUTH SSL; user "user", password "pass"), a second one on SlowHost and
+/// SlowPort over the same root, plain FTP only with a greeting of several lines, whose data channel
+/// moves 100000 bytes a second, so that a cancel or an abort finds its transfer still running, and
+/// whose passive replies end in 200, and vsftpd (implicit SSL, anonymous, writable "pub"), with a
 /// certificate for "localhost" signed by a test CA that Mono is made to trust for the run.
 /// </summary>
 public class Servers : IDisposable
 {
     public readonly string Dir = Path.Combine(Path.GetTempPath(), "kftp-tests-" + Guid.NewGuid().ToString("N"));
+    public const string SlowHost = "127.0.0.200";
     public readonly ushort FtpPort = FreePort(), SlowPort = FreePort(), ImplicitPort = FreePort(), SmtpPort = FreePort();
     readonly List<Process> processes = new List<Process>();
     readonly X509Certificate2 ca;
@@ -41,8 +43,8 @@ public class Servers : IDisposable
         caFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust", Run("openssl", "x509 -hash -noout -in ca.pem").Trim() + ".0");
 
         string ftpd = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ftpd.py") + " ";
-        Start("/usr/bin/python3", ftpd + FtpPort + " " + FtpRoot + " server.pem server.key", FtpPort);
-        Start("/usr/bin/python3", ftpd + SlowPort + " " + FtpRoot + " server.pem server.key 100000", SlowPort);
+        Start("/usr/bin/python3", ftpd + "127.0.0.1 " + FtpPort + " " + FtpRoot + " server.pem server.key", FtpPort);
+        Start("/usr/bin/python3", ftpd + SlowHost + " " + SlowPort + " " + FtpRoot + " server.pem server.key 100000", SlowPort, SlowHost);
         int pasv = FreePort();
         File.WriteAllText(Path.Combine(Dir, "vsftpd.conf"), string.Join("\n",
             "listen=YES", "listen_ipv6=NO", "background=NO", "listen_address=127.0.0.1", "listen_port=" + ImplicitPort,
@@ -79,14 +81,14 @@ public class Servers : IDisposable
     public string SmtpLog { get { return Path.Combine(Dir, "python3" + SmtpPort + ".log"); } }
 
     /// <summary>Starts a server in Dir, its output in a log file there, and waits for its port.</summary>
-    public void Start(string file, string arguments, int port)
+    public void Start(string file, string arguments, int port, string host = "127.0.0.1")
     {
         string log = Path.Combine(Dir, Path.GetFileName(file) + port + ".log");
         processes.Add(Process.Start(new ProcessStartInfo("/bin/sh", "-c \"exec " + file + " " + arguments + " >" + log + " 2>&1\"") { WorkingDirectory = Dir, UseShellExecute = false }));
         if (port == 0) return;
         for (DateTime end = DateTime.Now.AddSeconds(15); ; Thread.Sleep(100))
         {
-            try { new TcpClient("127.0.0.1", port).Close(); return; }
+            try { new TcpClient(host, port).Close(); return; }
             catch (SocketException) { if (DateTime.Now > end) throw new Exception(file + " did not start: " + File.ReadAllText(log)); }
         }
     }

@@ -22,8 +22,9 @@ public class TorvoTiaTests
     FtpClient Connect(SslType ssl, FtpConnectionMode mode, string pass = "pass")
     {
         bool implicitSsl = ssl == SslType.ImplicitSsl;
-        FtpClient ftp = new FtpClient("localhost", implicitSsl ? servers.ImplicitPort : servers.FtpPort, false);
-        ftp.SslType = ssl;
+        // The constructor's SSL flag alone asks for implicit SSL.
+        FtpClient ftp = new FtpClient("localhost", implicitSsl ? servers.ImplicitPort : servers.FtpPort, implicitSsl);
+        if (!implicitSsl) ftp.SslType = ssl;
         ftp.ConnectionMode = mode;
         ftp.User = implicitSsl ? "anonymous" : "user";
         ftp.Pass = pass;
@@ -40,7 +41,7 @@ public class TorvoTiaTests
     }
 
     [Fact]
-    public void LoginPlain_BadPasswordThrows530()
+    public void LoginPlain_BadPasswordThrows530_RefusedAuthThrowsBeforeUser()
     {
         FtpClient ftp = Connect(SslType.None, FtpConnectionMode.Passive);
         Assert.True(ftp.IsConnected);
@@ -49,6 +50,19 @@ public class TorvoTiaTests
 
         Exception ex = Assert.Throws<Exception>(() => Connect(SslType.None, FtpConnectionMode.Passive, "wrong"));
         Assert.Contains("(code=530)", ex.Message);
+
+        // The slow server greets with several lines, one with a space as its fourth character and
+        // one of two characters, and it has no AUTH command.
+        List<string> sent = new List<string>();
+        ftp = new FtpClient(Servers.SlowHost, servers.SlowPort, false) { User = "user", Pass = "pass" };
+        ftp.Connect();
+        Assert.Equal(FtpState.LoggedIn, ftp.State);
+        ftp.Quit();
+        ftp = new FtpClient(Servers.SlowHost, servers.SlowPort, false) { User = "user", Pass = "pass", SslType = SslType.AuthTls };
+        ftp.LineSent += (s, e) => sent.Add(e.Line);
+        ex = Assert.Throws<Exception>(() => ftp.Connect());
+        Assert.Contains("(code=500)", ex.Message);
+        Assert.Equal(new[] { "AUTH TLS", "QUIT" }, sent);
     }
 
     [Theory]
@@ -101,7 +115,9 @@ public class TorvoTiaTests
         ftp.ChangeWorkingDirectoryAndList("/my dir");
         Assert.True(ftp.listItems.Single(f => f.Name == "sub").IsDirectory);
         File.WriteAllText(Path.Combine(local, "a.txt"), "a");
-        ftp.Upload("a.txt", Path.Combine(local, "a.txt"));
+        // A file that is open for reading elsewhere uploads all the same.
+        using (new FileStream(Path.Combine(local, "a.txt"), FileMode.Open, FileAccess.Read, FileShare.Read))
+            ftp.Upload("a.txt", Path.Combine(local, "a.txt"));
         Assert.True(ftp.FileExists("a.txt"));
         Assert.True(ftp.Rename("a.txt", "b.txt"));
         Assert.False(ftp.FileExists("a.txt"));
@@ -171,9 +187,11 @@ public class TorvoTiaTests
     public void AbortTransferStopsADownload()
     {
         File.WriteAllBytes(Path.Combine(servers.FtpRoot, "large.bin"), Data(2000000));
-        // The slow server takes some 20 seconds for the whole file.
-        FtpClient ftp = new FtpClient("127.0.0.1", servers.SlowPort, false) { User = "user", Pass = "pass" };
+        // The slow server takes some 20 seconds for the whole file, and its passive replies give
+        // an address whose last number is over 127.
+        FtpClient ftp = new FtpClient(Servers.SlowHost, servers.SlowPort, false) { User = "user", Pass = "pass" };
         ftp.Connect();
+        Assert.Contains(ftp.List(), f => f.Name == "large.bin");
         Thread download = new Thread(() => ftp.Download("large.bin", Path.Combine(local, "large.bin")));
         download.Start();
         for (DateTime end = DateTime.Now.AddSeconds(10); ftp.TransferPercentComplete == "0" && DateTime.Now < end; ) Thread.Sleep(1);
@@ -229,11 +247,30 @@ public class TorvoTiaTests
         server.SendLine("abc");
         for (DateTime end = DateTime.Now.AddSeconds(5); read.Count == 0 && DateTime.Now < end; ) Thread.Sleep(10);
         server.Disconnect();
+        Assert.Null(server.ReadLine());
 
         Assert.True(connected);
         Assert.Equal(new[] { "hello\r\n", "xyz\r\n" }, sent);
         Assert.Equal("abc\r\n", read[0]);
         for (DateTime end = DateTime.Now.AddSeconds(5); !disconnected && DateTime.Now < end; ) Thread.Sleep(10);
         Assert.True(disconnected);
+    }
+
+    [Fact]
+    public void SslStreamConnectionOverTlsReportsTheServerClosing()
+    {
+        SslStreamConnection client = new SslStreamConnection("localhost", servers.ImplicitPort, true);
+        List<string> read = new List<string>();
+        bool disconnected = false;
+        client.LineRead += (s, e) => { lock (read) read.Add(e.Line); };
+        client.Disconnected += (s, e) => disconnected = true;
+
+        Assert.True(client.Connect());
+        Assert.True(client.SendLine("QUIT"));
+        for (DateTime end = DateTime.Now.AddSeconds(10); !disconnected && DateTime.Now < end; ) Thread.Sleep(10);
+
+        Assert.True(disconnected);
+        Assert.False(client.IsConnected);
+        lock (read) Assert.Contains(read, l => l.StartsWith("221"));
     }
 }

@@ -38,12 +38,13 @@ namespace KFTP
             InitializeComponent();
             staticVar = this;
             // The worker starts at once and reads the connection settings and file entries from
-            // the config file itself. loadConfig only fills the email globals used by SendEmail.
-            // The handle is made first, so the worker's status lines are invoked on this thread
-            // rather than written from the worker while the window has no handle yet.
+            // the config file itself. loadConfig only fills the email globals used by SendEmail,
+            // so it runs first. The handle is made before the worker starts, so the worker's
+            // status lines are invoked on this thread rather than written from the worker while
+            // the window has no handle yet.
             CreateHandle();
-            bgFTPClient.RunWorkerAsync();
             loadConfig();
+            bgFTPClient.RunWorkerAsync();
         }
         #endregion
 
@@ -250,6 +251,12 @@ namespace KFTP
             }
             catch (Exception ex)
             {
+                // The session is closed here too, so an error after Connect leaves no connection
+                // open.
+                if (oFTP.IsConnected)
+                {
+                    oFTP.Quit();
+                }
                 string strMsg = null;
                 strMsg = getError(ex.ToString());
                 WriteToLog(log, strMsg, true);
@@ -471,8 +478,8 @@ namespace KFTP
 
         public void WriteToLog(StreamWriter log, string text, Boolean writeDate)
         {
-            // The file is reopened in append mode on every call and closed at the end, so each
-            // entry is flushed and the file is not held open between calls.
+            // The file is reopened in append mode on every call and closed before the status box
+            // is updated, so each entry is flushed and the file is not held open between calls.
             log = new StreamWriter(logPath, true);
             // writeDate adds a blank line and a timestamp banner to mark the start of a section.
             if (writeDate == true)
@@ -481,9 +488,9 @@ namespace KFTP
                 log.WriteLine("--------------------------------" + DateTime.Now.ToString() + "----------------------------------");
             }
             log.WriteLine(text);
+            log.Close();
             // Every log entry is also echoed to the status box.
             updateStatus(text);
-            log.Close();
         }
 
         public string getError(string errorMsg)
@@ -626,11 +633,10 @@ namespace KFTP
         /// <summary>
         /// Runs on a thread-pool thread and polls until the library reports exactly "100" or the
         /// transfer has ended, whichever comes first. A non-numeric value makes int.Parse throw.
+        /// The progress bar itself is only changed on the window's thread, in updateProgressBar.
         /// </summary>
         private void bgProgress_DoWork(object parameter)
         {
-            progressBar1.Maximum = 100;
-            progressBar1.Minimum = 0;
             while (oFTP.TransferPercentComplete != "100" && transferring)
             {
                 updateProgressBar(int.Parse(oFTP.TransferPercentComplete));
@@ -654,6 +660,8 @@ namespace KFTP
             }
             else
             {
+                progressBar1.Maximum = 100;
+                progressBar1.Minimum = 0;
                 progressBar1.Value = int.Parse(oFTP.TransferPercentComplete);
                 lblProgress.Text = oFTP.TransferPercentComplete + "%";
             }

@@ -295,7 +295,7 @@ namespace KFTP
             // 
             this.nmPort.Enabled = false;
             this.nmPort.Location = new System.Drawing.Point(118, 167);
-            this.nmPort.Maximum = new decimal(new int[] { 65536, 0, 0, 0 });
+            this.nmPort.Maximum = new decimal(new int[] { 65535, 0, 0, 0 });
             this.nmPort.Name = "nmPort";
             this.nmPort.Size = new System.Drawing.Size(96, 20);
             this.nmPort.TabIndex = 24;

@@ -223,9 +223,14 @@ namespace TorvoTia
         /// <param name="isSSL">whether to use ssl or not</param>
         public FtpClient(string host, UInt16 port, bool isSSL)
         {
-            // The isSSL argument is not stored; SslType must be set separately.
+            // SSL here means implicit SSL, where the connection starts encrypted; SslType can
+            // still be set to another mode afterwards.
             this.host = host;
             this.port = port;
+            if (isSSL)
+            {
+                this.sslType = SslType.ImplicitSsl;
+            }
         }
 
         /// <summary>
@@ -234,15 +239,14 @@ namespace TorvoTia
         /// <exception cref="System.Exception">Thrown when the connection to the remote FTP server goes bad.</exception>
         public void Connect()
         {
-            this.state = FtpState.Connecting;
-            retryConnect = true;
-
-            // An already connected client returns early, but the state has already been set to
-            // Connecting and stays that way.
+            // An already connected client returns early and keeps its state.
             if (isConnected)
             {
                 return;
             }
+
+            this.state = FtpState.Connecting;
+            retryConnect = true;
 
             // loops until the connection has been made
             while (retryConnect == true)
@@ -351,7 +355,8 @@ namespace TorvoTia
                 //,
                 address += (System.Convert.ToInt32(rIpAddress.Match(text).Result("${h3}")) << 16);//2
                 //,
-                address += (System.Convert.ToInt32(rIpAddress.Match(text).Result("${h4}")) << 24);//100
+                // As a long, so a fourth number of 128 or more does not overflow into the sign bit.
+                address += (System.Convert.ToInt64(rIpAddress.Match(text).Result("${h4}")) << 24);//100
                 //,
                 int port = 0;
                 // The port is the fifth number times 256 plus the sixth. Example: 195,149 gives
@@ -543,6 +548,8 @@ namespace TorvoTia
                     }
                     else
                     {
+                        this.dataConnection.Disconnect();
+                        state = FtpState.Ready;
                         throw (new Exception("File already Exists on local Drive: " + sLocalFilename));
                     }
                 }
@@ -559,10 +566,13 @@ namespace TorvoTia
                     }
 
                     // REST gives the byte offset already held locally; the server must answer 350
-                    // before RETR, otherwise the download stops here with the file still open.
+                    // before RETR, otherwise the download stops here and the file is closed.
                     this.ExecuteCommand("REST " + file.Length);
                     if (currentResponse.Code != FTPCode.FileCommandPending_350)
                     {
+                        file.Close();
+                        this.dataConnection.Disconnect();
+                        state = FtpState.Ready;
                         throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
                     }
                     file.Seek(file.Length, SeekOrigin.Begin);
@@ -752,7 +762,8 @@ namespace TorvoTia
 
                 try
                 {
-                    file = new FileStream(sLocalFilename, FileMode.Open);
+                    // Opened for reading only, so a read-only file or one open elsewhere uploads.
+                    file = new FileStream(sLocalFilename, FileMode.Open, FileAccess.Read);
                 }
                 catch (Exception ex)
                 {
@@ -779,6 +790,9 @@ namespace TorvoTia
                     this.ExecuteCommand("REST " + nSize);
                     if (currentResponse.Code != FTPCode.FileCommandPending_350)
                     {
+                        file.Close();
+                        this.dataConnection.Disconnect();
+                        state = FtpState.Ready;
                         throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
                     }
                     file.Seek(nSize, SeekOrigin.Begin);
@@ -915,7 +929,7 @@ namespace TorvoTia
         public void UploadStream(string sRemoteFilename, FileStream file, bool bResume)
         {
             // The caller owns the stream and its start position; it is closed here on success or
-            // on a refused STOR, but not when the copy loop throws.
+            // on a refused REST or STOR, but not when the copy loop throws.
             if (this.connection.IsConnected)
             {
                 state = FtpState.Transferring;
@@ -941,6 +955,9 @@ namespace TorvoTia
                     this.ExecuteCommand("REST " + nSize);
                     if (currentResponse.Code != FTPCode.FileCommandPending_350)
                     {
+                        file.Close();
+                        this.dataConnection.Disconnect();
+                        state = FtpState.Ready;
                         throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
                     }
                     file.Seek(nSize, SeekOrigin.Begin);
@@ -1593,9 +1610,10 @@ namespace TorvoTia
 
             do
             {
-                // A reply ends on a line whose fourth character is a space ("226 Done"); lines
-                // with a dash there ("226-...") are continuation lines of a multi-line reply and
-                // are collected into the same message.
+                // A reply ends on a line that starts with its first line's code and a space
+                // ("226 Done"); a first line with a dash there ("226-...") opens a multi-line
+                // reply, and every line up to that last one, whatever its text, is collected into
+                // the same message.
                 line = connection.ReadLine();
 
                 // An empty line ends reading early and returns null, so callers that read
@@ -1608,7 +1626,7 @@ namespace TorvoTia
                 message += (line + "\r\n");
 
                 this.OnLineRead((line + "\r\n"));
-            } while (line[3] != ' ');
+            } while (line.Length < 4 || line[3] != ' ' || !line.StartsWith(message.Substring(0, 3)));
 
             // The whole multi-line text is parsed once, and currentResponse is replaced here as
             // well as by ExecuteCommand, so the reads after a transfer also update it.
@@ -1637,6 +1655,15 @@ namespace TorvoTia
             if (currentResponse.Code == FTPCode.ServerWantsSecureSession_234)
             {
                 ChangeSecurityProtocol();
+            }
+            else if (sslType != SslType.ImplicitSsl)
+            {
+                // A refused AUTH ends the session before USER, so the credentials are never sent
+                // in clear text.
+                FtpResponse refused = currentResponse;
+                this.Quit();
+                currentResponse = refused;
+                throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
             }
         }
 

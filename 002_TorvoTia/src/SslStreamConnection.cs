@@ -252,37 +252,32 @@ namespace TorvoTia
 					isConnected = false;
 				}
 			}
-			if (isSSL)
-				isConnected = true;
-			else
-				OnDisconnect();
+			// The loop ends only once the connection has failed or closed, plain or TLS alike.
+			OnDisconnect();
 
 		}
 
 		/// <summary>
 		/// Returns null at end of stream or when not connected. Returns an empty string after a
 		/// read failure, which also clears IsConnected. The EndOfStream check blocks until data
-		/// arrives or the stream ends.
+		/// arrives or the stream ends, and a failure there counts as a read failure.
 		/// </summary>
 		public string ReadLine()
 		{
 			string str = null;
-			if (!sr.EndOfStream)
+			if (!isConnected) return str;
+			try { if (!sr.EndOfStream) str = sr.ReadLine(); }
+			catch (System.IO.IOException ex)
 			{
-				if (!isConnected) return str;
-				try { str = sr.ReadLine(); }
-				catch (System.IO.IOException ex)
-				{
-					lastException = ex;
-					str = "";
-					isConnected = false;
-				}
-				catch (Exception ex)
-				{
-					lastException = ex;
-					str = "";
-					isConnected = false;
-				}
+				lastException = ex;
+				str = "";
+				isConnected = false;
+			}
+			catch (Exception ex)
+			{
+				lastException = ex;
+				str = "";
+				isConnected = false;
 			}
 			return str;
 		}
