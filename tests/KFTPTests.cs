@@ -256,6 +256,7 @@ public class KFTPTests
         Assert.False(FTPClientWindow.staticVar.Visible);
         Assert.True(!File.Exists(Path.Combine(dir, "huge.bin")) || new FileInfo(Path.Combine(dir, "huge.bin")).Length < 2000000);
         Assert.True(File.Exists(Path.Combine(servers.FtpRoot, "huge.bin")));
+        Assert.DoesNotContain("huge.bin -- Downloaded to", File.ReadAllText(Path.Combine(dir, "job.log")));
     }
 
     [Fact]

@@ -339,7 +339,9 @@ namespace KFTP
                                 }
                             }
 
-                            if (System.IO.File.Exists(targetPath + item))
+                            // A download stopped by Cancel All leaves a partial file, which is
+                            // not reported as downloaded.
+                            if (System.IO.File.Exists(targetPath + item) && !bgFTPClient.CancellationPending)
                             {
                                 strReceivedFiles += item + " -- Downloaded to: " + targetPath + Environment.NewLine;
                             }
@@ -445,10 +447,11 @@ namespace KFTP
                 // "/out/" + "a.txt".
                 oFTP.Upload(TargetPath + fileName, SourcePath + fileName);
 
-                if (oFTP.IsConnected)
+                if (oFTP.IsConnected && !bgFTPClient.CancellationPending)
                 {
                     // The target directory is listed again so the local file is deleted, and the
-                    // report line added, only when the server shows the uploaded name.
+                    // report line added, only when the server shows the uploaded name and the
+                    // upload was not stopped by Cancel All.
                     oFTP.ChangeWorkingDirectoryAndList(TargetPath);
 
                     if (oFTP.FileExists(fileName))
