@@ -37,6 +37,10 @@ namespace KFTP
         {
             InitializeComponent();
             staticVar = this;
+            // The progress bar's range is set here, on the window's thread; the poller only asks
+            // this thread to update its value.
+            progressBar1.Maximum = 100;
+            progressBar1.Minimum = 0;
             // The worker starts at once and reads the connection settings and file entries from
             // the config file itself. loadConfig only fills the email globals used by SendEmail,
             // so it runs first. The handle is made before the worker starts, so the worker's
@@ -636,7 +640,6 @@ namespace KFTP
         /// <summary>
         /// Runs on a thread-pool thread and polls until the library reports exactly "100" or the
         /// transfer has ended, whichever comes first. A non-numeric value makes int.Parse throw.
-        /// The progress bar itself is only changed on the window's thread, in updateProgressBar.
         /// </summary>
         private void bgProgress_DoWork(object parameter)
         {
@@ -663,8 +666,6 @@ namespace KFTP
             }
             else
             {
-                progressBar1.Maximum = 100;
-                progressBar1.Minimum = 0;
                 progressBar1.Value = int.Parse(oFTP.TransferPercentComplete);
                 lblProgress.Text = oFTP.TransferPercentComplete + "%";
             }
