@@ -56,8 +56,7 @@ namespace KFTP
             // Convert.ToInt32 returns 0 for a null string and throws FormatException for
             // non-numeric text. Setting nmPort.Value throws if the number lies outside the
             // control's Minimum and Maximum.
-            int temp = Convert.ToInt32(GlobalVariables.strSMTPPort);
-            nmPort.Value = (Decimal)temp;
+            nmPort.Value = Convert.ToInt32(GlobalVariables.strSMTPPort);
             txtSMTPPassword.Text = GlobalVariables.strSMTPPassword;
         }
 

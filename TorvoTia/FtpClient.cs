@@ -321,7 +321,7 @@ namespace TorvoTia
                     currentResponse = refused;
                     // The last three characters of the FTPCode name are the numeric code, for
                     // example FileActionOK_250 becomes "250".
-                    throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
+                    throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
                 }
             }
         }
@@ -418,7 +418,7 @@ namespace TorvoTia
                 FtpResponse refused = currentResponse;
                 this.Quit();
                 currentResponse = refused;
-                throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
+                throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
             }
         }
 
@@ -433,7 +433,7 @@ namespace TorvoTia
                 FtpResponse refused = currentResponse;
                 this.Quit();
                 currentResponse = refused;
-                throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
+                throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
             }
         }
 
@@ -573,7 +573,7 @@ namespace TorvoTia
                         file.Close();
                         this.dataConnection.Disconnect();
                         state = FtpState.Ready;
-                        throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
+                        throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
                     }
                     file.Seek(file.Length, SeekOrigin.Begin);
                 }
@@ -615,7 +615,7 @@ namespace TorvoTia
                         file.Close();
                         file = null;
                         this.dataConnection.Disconnect();
-                        throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
+                        throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
                 }
 
                 byte[] data = new Byte[4096];
@@ -793,7 +793,7 @@ namespace TorvoTia
                         file.Close();
                         this.dataConnection.Disconnect();
                         state = FtpState.Ready;
-                        throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
+                        throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
                     }
                     file.Seek(nSize, SeekOrigin.Begin);
 
@@ -837,7 +837,7 @@ namespace TorvoTia
                         file.Close();
                         file = null;
                         this.dataConnection.Disconnect();
-                        throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
+                        throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
                 }
 
                 byte[] data = new Byte[4096];
@@ -958,7 +958,7 @@ namespace TorvoTia
                         file.Close();
                         this.dataConnection.Disconnect();
                         state = FtpState.Ready;
-                        throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
+                        throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
                     }
                     file.Seek(nSize, SeekOrigin.Begin);
 
@@ -986,7 +986,7 @@ namespace TorvoTia
                         file.Close();
                         file = null;
                         this.dataConnection.Disconnect();
-                        throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
+                        throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
                 }
 
                 byte[] data = new Byte[4096];
@@ -1663,7 +1663,7 @@ namespace TorvoTia
                 FtpResponse refused = currentResponse;
                 this.Quit();
                 currentResponse = refused;
-                throw new Exception(currentResponse.Message + "(code=" + ((FTPCode)currentResponse.Code).ToString().Substring(((FTPCode)currentResponse.Code).ToString().Length - 3) + ")");
+                throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
             }
         }
 
