@@ -241,8 +241,7 @@ namespace KFTP
                 // strReceivedFiles collects one line per transferred file from both directions.
                 // Null concatenates as empty, so a job with no transfers still sends a report. It
                 // is cleared after sending.
-                string report = null;
-                report = "--------------------" + Environment.NewLine;
+                string report = "--------------------" + Environment.NewLine;
                 report += "     FTP REPORT     " + Environment.NewLine;
                 report += "--------------------" + Environment.NewLine;
                 report += strReceivedFiles + Environment.NewLine;
@@ -261,8 +260,7 @@ namespace KFTP
                 {
                     oFTP.Quit();
                 }
-                string strMsg = null;
-                strMsg = getError(ex.ToString());
+                string strMsg = getError(ex.ToString());
                 WriteToLog(log, strMsg, true);
                 SendEmail(GlobalVariables.strFromEmail, GlobalVariables.strToEmail, "KFTP Exception", strMsg, GlobalVariables.blnSendErrors);
             }
@@ -352,8 +350,7 @@ namespace KFTP
                         }
                         catch (Exception ex)
                         {
-                            string strMsg = null;
-                            strMsg = getError(ex.ToString());
+                            string strMsg = getError(ex.ToString());
                             WriteToLog(log, strMsg, true);
                             SendEmail(GlobalVariables.strFromEmail, GlobalVariables.strToEmail, "KFTP Exception", strMsg, GlobalVariables.blnSendErrors);
                         }
@@ -394,8 +391,7 @@ namespace KFTP
             }
             catch (Exception ex)
             {
-                string strMsg = null;
-                strMsg = getError(ex.ToString());
+                string strMsg = getError(ex.ToString());
                 WriteToLog(log, strMsg, true);
                 SendEmail(GlobalVariables.strFromEmail, GlobalVariables.strToEmail, "KFTP Exception", strMsg, GlobalVariables.blnSendErrors);
             }
@@ -430,8 +426,7 @@ namespace KFTP
                     }
                     catch (Exception ex)
                     {
-                        string strMsg = null;
-                        strMsg = getError(ex.ToString());
+                        string strMsg = getError(ex.ToString());
                         WriteToLog(log, strMsg, true);
                         SendEmail(GlobalVariables.strFromEmail, GlobalVariables.strToEmail, "KFTP Exception", strMsg, GlobalVariables.blnSendErrors);
                     }
@@ -471,8 +466,7 @@ namespace KFTP
             }
             catch (Exception ex)
             {
-                string strMsg = null;
-                strMsg = getError(ex.ToString());
+                string strMsg = getError(ex.ToString());
                 WriteToLog(log, strMsg, true);
                 SendEmail(GlobalVariables.strFromEmail, GlobalVariables.strToEmail, "KFTP Exception", strMsg, GlobalVariables.blnSendErrors);
             }

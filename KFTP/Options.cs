@@ -455,8 +455,7 @@ namespace KFTP
             // The test saves first, writing the config file as well, because the message is sent
             // with the addresses held in GlobalVariables.
             ApplySettings();
-            string strMessage = null;
-            strMessage = "Test Message sent from KFTP 1.0";
+            string strMessage = "Test Message sent from KFTP 1.0";
             MessageBox.Show(FTPClientWindow.SendEmail(GlobalVariables.strFromEmail, GlobalVariables.strToEmail, "KFTP Test Email", strMessage, true));
         }
 

@@ -852,8 +852,7 @@ namespace TorvoTia
                         // threads, such as the UI, can run during long transfers.
                         System.Threading.Thread.Sleep(0);
 
-                        int bytesRead = 0;
-                        bytesRead = file.Read(data, 0, data.Length);
+                        int bytesRead = file.Read(data, 0, data.Length);
 
                         if (bytesRead == 0)
                         {
@@ -1006,9 +1005,7 @@ namespace TorvoTia
 
                         System.Threading.Thread.Sleep(0);
 
-                        int bytesRead = 0;
-
-                        bytesRead = file.Read(data, 0, data.Length);
+                        int bytesRead = file.Read(data, 0, data.Length);
 
                         if (bytesRead == 0)
                         {
