@@ -105,7 +105,7 @@ namespace KFTP
             do
             {
                 Application.DoEvents();
-            } while (bgFTPClient.IsBusy && bgFTPClient.IsBusy);
+            } while (bgFTPClient.IsBusy);
             staticVar.Close();
         }
 

@@ -378,10 +378,10 @@ namespace TorvoTia
             // Takes the text between the first and last double quote of the PWD reply, allowing
             // spaces in the path; returns null when the reply has no quoted path, and that null
             // becomes CurrentDirectory.
-            Regex rIpAddress = new Regex("\"(?<h1>[\\S ]*)\"", RegexOptions.Compiled);
-            if (rIpAddress.IsMatch(text))
+            Regex rDirectory = new Regex("\"(?<h1>[\\S ]*)\"", RegexOptions.Compiled);
+            if (rDirectory.IsMatch(text))
             {
-                return rIpAddress.Match(text).Result("${h1}");
+                return rDirectory.Match(text).Result("${h1}");
             }
             return null;
         }
@@ -505,10 +505,10 @@ namespace TorvoTia
         /// </summary>
         /// <param name="sRemoteFilename">remote filename to download</param>
         /// <param name="sLocalFilename">local filename to save to</param>
-        /// <param name="bOverWite">whether to overwrite the local file or not.</param>
-        public void Download(string sRemoteFilename, string sLocalFilename, bool bOverWite)
+        /// <param name="bOverWrite">whether to overwrite the local file or not.</param>
+        public void Download(string sRemoteFilename, string sLocalFilename, bool bOverWrite)
         {
-            Download(sRemoteFilename, sLocalFilename, false, bOverWite);
+            Download(sRemoteFilename, sLocalFilename, false, bOverWrite);
         }
 
         /// <summary>
