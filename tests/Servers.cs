@@ -32,6 +32,8 @@ public class Servers : IDisposable
     {
         Directory.CreateDirectory(FtpRoot);
         Directory.CreateDirectory(AnonPub);
+        // Mono's file dialogs open on the desktop folder and refuse every name while it is missing.
+        Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
         Run("chmod", "777 " + AnonPub);
         File.WriteAllText(Path.Combine(Dir, "san.cnf"), "subjectAltName=DNS:localhost\n");
         Run("openssl", "req -x509 -newkey rsa:2048 -nodes -days 2 -subj /CN=KFTP-Test-CA -keyout ca.key -out ca.pem");
