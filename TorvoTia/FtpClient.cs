@@ -316,9 +316,7 @@ namespace TorvoTia
                 }
                 else if (currentResponse.Code == FTPCode.ActionNotTakenFileUnavailable_550)
                 {
-                    FtpResponse refused = currentResponse;
-                    this.Quit();
-                    currentResponse = refused;
+                    this.QuitKeepingRefusal();
                     // The last three characters of the FTPCode name are the numeric code, for
                     // example FileActionOK_250 becomes "250".
                     throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
@@ -414,10 +412,7 @@ namespace TorvoTia
 
             if (currentResponse.Code != FTPCode.SendPasswordCommand_331)
             {
-                // Quit reads its own reply, so the refusal is kept for the exception text.
-                FtpResponse refused = currentResponse;
-                this.Quit();
-                currentResponse = refused;
+                this.QuitKeepingRefusal();
                 throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
             }
         }
@@ -429,10 +424,7 @@ namespace TorvoTia
 
             if (currentResponse.Code != FTPCode.LoggedInProceed_230)
             {
-                // Quit reads its own reply, so the refusal is kept for the exception text.
-                FtpResponse refused = currentResponse;
-                this.Quit();
-                currentResponse = refused;
+                this.QuitKeepingRefusal();
                 throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
             }
         }
@@ -1179,6 +1171,17 @@ namespace TorvoTia
         }
 
         /// <summary>
+        /// Quits after a refused command. Quit reads its own reply, so the refusal is kept as
+        /// currentResponse for the exception text that follows.
+        /// </summary>
+        private void QuitKeepingRefusal()
+        {
+            FtpResponse refused = currentResponse;
+            this.Quit();
+            currentResponse = refused;
+        }
+
+        /// <summary>
         /// Tests if an entity exists on the FTP location.
         /// </summary>
         /// <param name="fileName">remote filename to check for</param>
@@ -1657,9 +1660,7 @@ namespace TorvoTia
             {
                 // A refused AUTH ends the session before USER, so the credentials are never sent
                 // in clear text.
-                FtpResponse refused = currentResponse;
-                this.Quit();
-                currentResponse = refused;
+                this.QuitKeepingRefusal();
                 throw new Exception(currentResponse.Message + "(code=" + currentResponse.Code.ToString().Substring(currentResponse.Code.ToString().Length - 3) + ")");
             }
         }
